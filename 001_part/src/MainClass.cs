@@ -3,9 +3,9 @@ using System.Net;
 using System.Net.Sockets;
 class MainClass
 {
-    public static void Main()
+    public static void Main(string[] args)
     {
-        IPEndPoint ipep = new IPEndPoint(IPAddress.Parse("203.0.113.21"), 11000);
+        IPEndPoint ipep = new IPEndPoint(IPAddress.Parse(args.Length > 0 ? args[0] : "203.0.113.21"), 11000);
         Socket newsock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         try
         {
