@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
-# Builds everything, then runs every test project with xunit's console runner under Mono, the
-# Windows Forms ones under xvfb-run. Fails when any test fails; the last line gives the totals.
+# Builds everything, then runs every test project with xunit's console runner under Mono (VelriNor's
+# under the 32-bit Mono), the Windows Forms ones under xvfb-run. Fails when any test fails; the last
+# line gives the totals.
 set -uo pipefail
 cd "$(dirname "$0")"
 
@@ -24,6 +25,7 @@ run() {
 }
 
 run 001_part/tests/bin/Debug/net48/001_part.Tests.dll mono
+run 002_VelriNor/tests/bin/Debug/net48/VelriNor.Tests.dll mono32
 
 echo "$passed passed, $failed failed"
 [ "$status" -eq 0 ] && [ "$failed" -eq 0 ]
