@@ -5,6 +5,8 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 
+mkdir -p stubs/bin
+gcc -m32 -shared -fPIC -Wall -o stubs/bin/libwinstubs.so stubs/winstubs.c || exit 1
 dotnet build SystemsAndNetworking.slnx || exit 1
 
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
@@ -15,7 +17,7 @@ passed=0; failed=0; status=0
 run() {
     local dll=$1 log; shift
     log=$(mktemp)
-    "$@" "$xunit" "$dll" 2>&1 | tee "$log"
+    "$@" "$xunit" "$dll" -noshadow 2>&1 | tee "$log"
     [ "${PIPESTATUS[0]}" -eq 0 ] || status=1
     read -r total errors fails skipped < <(grep -oE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' "$log" |
         tail -n 1 | grep -oE '[0-9]+' | tr '\n' ' ')
