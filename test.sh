@@ -28,6 +28,10 @@ run() {
 
 run 001_part/tests/bin/Debug/net48/001_part.Tests.dll mono
 run 002_VelriNor/tests/bin/Debug/net48/VelriNor.Tests.dll mono32
+# Mono's file dialogs remember their last folder in the home folder: a fresh one keeps runs apart.
+home=$(mktemp -d)
+run 003_CrestProgram/tests/bin/Debug/net48/CrestProgram.Tests.dll env HOME="$home" xvfb-run -a mono
+rm -rf "$home"
 
 echo "$passed passed, $failed failed"
 [ "$status" -eq 0 ] && [ "$failed" -eq 0 ]
