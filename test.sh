@@ -21,9 +21,9 @@ run() {
     [ "${PIPESTATUS[0]}" -eq 0 ] || status=1
     read -r total errors fails skipped < <(grep -oE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' "$log" |
         tail -n 1 | grep -oE '[0-9]+' | tr '\n' ' ')
-    [ -n "${total:-}" ] || { status=1; rm -f "$log"; return; }
-    passed=$((passed + total - fails - skipped)); failed=$((failed + fails + errors))
     rm -f "$log"
+    [ -n "${total:-}" ] || { status=1; return; }
+    passed=$((passed + total - fails - skipped)); failed=$((failed + fails + errors))
 }
 
 run 001_part/tests/bin/Debug/net48/001_part.Tests.dll mono
