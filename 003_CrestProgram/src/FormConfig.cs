@@ -51,7 +51,7 @@ namespace CrestProgram
                     // A line starting with '$' is shown to the user and not parsed as a setting.
                     if (firstWord[0] == '$')
                     {
-                        MessageBox.Show("Comment: " + firstWord);
+                        MessageBox.Show("Comment: " + s);
                     }
                     else
                     {
@@ -77,7 +77,7 @@ namespace CrestProgram
 
                         if (cmd == "VERSION")
                         {
-                            Version.Text = words[1];
+                            Version.Text = words.Length > 1 ? words[1] : "";
                         }
 
 
@@ -125,9 +125,9 @@ namespace CrestProgram
                         }
                         if (cmd == "load_background")
                         {
-                            // Only the exact value "1" turns the option on. Any other value turns
-                            // it off.
-                            if (words[1] == "1") 
+                            // Only the exact value "1" turns the option on. Any other value, or
+                            // none, turns it off.
+                            if (words.Length > 1 && words[1] == "1") 
                                 LoadBackground.Checked = true;
                             else
                                 LoadBackground.Checked = false;
@@ -186,7 +186,7 @@ namespace CrestProgram
             {
                 return;
             }
-            PathBackground.Items.Remove(PathBackground.Items[x]);
+            PathBackground.Items.RemoveAt(x);
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace CrestProgram
             {
                 return;
             }
-            PathOfflineFileName.Items.Remove(PathOfflineFileName.Items[x]);
+            PathOfflineFileName.Items.RemoveAt(x);
         }
 
         private void button2_Click(object sender, EventArgs e)

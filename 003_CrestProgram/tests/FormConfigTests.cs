@@ -67,8 +67,15 @@ public class FormConfigTests : IDisposable
             }
         };
         timer.Start();
-        Get<Button>(button).PerformClick();
-        timer.Dispose();
+        try
+        {
+            Get<Button>(button).PerformClick();
+        }
+        finally
+        {
+            // A click that throws must not leave its timer to answer the next test's dialogs.
+            timer.Dispose();
+        }
         Assert.Equal(answers.Length, dialogs.Count);
         return dialogs;
     }
@@ -122,6 +129,19 @@ public class FormConfigTests : IDisposable
         Assert.Equal(new[] { "/data/offline", "/data/offline two" }, Items(offline));
         Assert.True(offline.GetItemChecked(0));
         Assert.False(offline.GetItemChecked(1));
+    }
+
+    [Fact]
+    public void KeysWithoutAValueLoadAsEmptyAndTheRestStillLoads()
+    {
+        Get<TextBox>("Version").Text = "1.2";
+        Get<CheckBox>("LoadBackground").Checked = true;
+
+        Press("button1", ChooseFile(ConfigFile("VERSION\nload_background\nkalman_path /data/kalman\n"), "Open"));
+
+        Assert.Equal("", Get<TextBox>("Version").Text);
+        Assert.False(Get<CheckBox>("LoadBackground").Checked);
+        Assert.Equal("/data/kalman", Get<TextBox>("KalmanPath").Text);
     }
 
     [Fact]
