@@ -119,7 +119,7 @@ internal partial class Module1
     }
 
     /// <summary>Allocates a tracked array block.</summary>
-    internal static unsafe void* AllocateBlockDebug(uint uiSize)
+    internal static unsafe void* AllocateArrayBlock(uint uiSize)
     {
         return AllocateMemory(uiSize, null, 0u, true);
     }
@@ -131,7 +131,7 @@ internal partial class Module1
     }
 
     /// <summary>Allocates a tracked array block with its source location.</summary>
-    internal static unsafe void* AllocateBlockDebugAt(uint uiSize, sbyte* acFile, uint uiLine)
+    internal static unsafe void* AllocateArrayBlockAt(uint uiSize, sbyte* acFile, uint uiLine)
     {
         return AllocateMemory(uiSize, acFile, uiLine, true);
     }
@@ -143,7 +143,7 @@ internal partial class Module1
     }
 
     /// <summary>Releases a tracked array block.</summary>
-    internal static unsafe void ReleaseBlockDebug(void* pvAddr)
+    internal static unsafe void ReleaseArrayBlock(void* pvAddr)
     {
         DeallocateMemory((sbyte*)pvAddr, true);
     }
@@ -155,7 +155,7 @@ internal partial class Module1
     }
 
     /// <summary>Releases a tracked array block allocated with a source location.</summary>
-    internal static unsafe void ReleaseBlockDebugAt(void* pvAddr, sbyte* acFile, uint uiLine)
+    internal static unsafe void ReleaseArrayBlockAt(void* pvAddr, sbyte* acFile, uint uiLine)
     {
         DeallocateMemory((sbyte*)pvAddr, true);
     }
@@ -667,7 +667,7 @@ internal partial class Module1
         // does nothing.
         if (*data != null)
         {
-            ReleaseBlockDebug(*data);
+            ReleaseArrayBlock(*data);
             *data = null;
         }
     }
@@ -886,7 +886,7 @@ internal partial class Module1
         {
             // Same array release path as the float buffer. Nulling the pointer makes a second call
             // a no-op.
-            ReleaseBlockDebug(*data);
+            ReleaseArrayBlock(*data);
             *data = null;
         }
     }

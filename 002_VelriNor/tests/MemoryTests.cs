@@ -46,7 +46,7 @@ public unsafe class TrackedBlockTests : FreshMemoryList
     {
         sbyte* file = (sbyte*)Marshal.StringToHGlobalAnsi("caller.cpp");
         Memory.Block* plain = Header(Module1.AllocateBlock(8u));
-        Memory.Block* array = Header(Module1.AllocateBlockDebug(16u));
+        Memory.Block* array = Header(Module1.AllocateArrayBlock(16u));
         Memory.Block* located = Header(Module1.AllocateBlockAt(4u, file, 42u));
 
         Assert.True(Module1.MemoryHead == plain && Module1.MemoryTail == located);
@@ -59,7 +59,7 @@ public unsafe class TrackedBlockTests : FreshMemoryList
         Assert.Equal(42, *(int*)((nint)located + 8));
 
         Module1.ReleaseBlockAt((void*)((nint)located + 24), file, 42u);
-        Module1.ReleaseBlockDebug((void*)((nint)array + 24));
+        Module1.ReleaseArrayBlock((void*)((nint)array + 24));
         Module1.ReleaseBlock((void*)((nint)plain + 24));
         Assert.True(Module1.MemoryHead == null && Module1.MemoryTail == null);
         Marshal.FreeHGlobal((IntPtr)file);
