@@ -310,15 +310,13 @@ internal partial class Module1
     /// <summary>Formats a system message.</summary>
     internal static unsafe uint FormatMessage(uint dwFlags, void* lpSource, uint dwMessageId, uint dwLanguageId, char* lpBuffer, uint nSize, sbyte** Arguments)
     {
-        uint c = FormatMessageW(dwFlags, lpSource, dwMessageId, dwLanguageId, lpBuffer, nSize, Arguments);
-        return c;
+        return FormatMessageW(dwFlags, lpSource, dwMessageId, dwLanguageId, lpBuffer, nSize, Arguments);
     }
 
     /// <summary>Shows a message box.</summary>
     internal static unsafe int MessageBox(HWND__* hWnd, char* lpText, char* lpCaption, uint uType)
     {
-        int c = MessageBoxW(hWnd, lpText, lpCaption, uType);
-        return c;
+        return MessageBoxW(hWnd, lpText, lpCaption, uType);
     }
 
     /// <summary>Copies a size.</summary>
