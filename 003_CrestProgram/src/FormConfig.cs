@@ -72,8 +72,7 @@ namespace CrestProgram
                         // with one space restores the value exactly. For example, "kalman_path
                         // C:\My  Data" gives {"kalman_path", "C:\My", "", "Data"}, which rejoins
                         // to "C:\My  Data".
-                        string[] words = new string[10];
-                        words = s.Split(' ');
+                        string[] words = s.Split(' ');
 
                         if (cmd == "VERSION")
                         {
