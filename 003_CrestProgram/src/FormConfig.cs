@@ -92,35 +92,35 @@ namespace CrestProgram
                         }
                         if (cmd == "file_name_for_color_distance")
                         {
-                            string url = "";
+                            string path = "";
                             for (int i = 1; i < words.Length; i++)
                             {
-                                url += words[i];
-                                if (i < words.Length - 1) url += " ";   //  区切り文字を入れる
+                                path += words[i];
+                                if (i < words.Length - 1) path += " ";   //  区切り文字を入れる
                             }
-                            PathColorDistance.Text = url;
+                            PathColorDistance.Text = path;
                         }
                         if (cmd == "background_create_path")
                         {
-                            string url = "";
+                            string path = "";
                             for (int i = 1; i < words.Length; i++)
                             {
-                                url += words[i];
-                                if (i < words.Length - 1) url += " ";   //  区切り文字を入れる
+                                path += words[i];
+                                if (i < words.Length - 1) path += " ";   //  区切り文字を入れる
                             }
-                            PathCreateBackground.Text = url;
+                            PathCreateBackground.Text = path;
                         }
                         if (cmd == "background_path")
                         {
-                            string url = "";
+                            string path = "";
                             for (int i = 1; i < words.Length; i++)
                             {
-                                url += words[i];
-                                if (i < words.Length - 1) url += " ";   //  区切り文字を入れる
+                                path += words[i];
+                                if (i < words.Length - 1) path += " ";   //  区切り文字を入れる
                             }
                             // List entries are appended in file order, with their checked state
                             // taken from the '#' prefix.
-                            PathBackground.Items.Add(url, enableFlag);                            
+                            PathBackground.Items.Add(path, enableFlag);                            
                         }
                         if (cmd == "load_background")
                         {
@@ -134,13 +134,13 @@ namespace CrestProgram
 
                         if (cmd == "offline_file_name")
                         {
-                            string url = "";
+                            string path = "";
                             for (int i = 1; i < words.Length; i++)
                             {
-                                url += words[i];
-                                if (i < words.Length - 1) url += " ";   //  区切り文字を入れる
+                                path += words[i];
+                                if (i < words.Length - 1) path += " ";   //  区切り文字を入れる
                             }
-                            PathOfflineFileName.Items.Add(url, enableFlag);
+                            PathOfflineFileName.Items.Add(path, enableFlag);
                         }
                     }
                 }
